@@ -1,0 +1,11 @@
+namespace ELBERA.ADV
+{
+public enum AdvManufacturer
+{
+    ChangShangJia,
+    YouLiangHui,
+    Sigmob,
+    BaiDu,
+    KuaiShou
+}
+}

@@ -1,0 +1,9 @@
+namespace ELBERA.ADV
+{
+public enum AdvType
+{
+    RewardVideo,
+    Intersititial,
+    Banner
+}
+}
