@@ -229,7 +229,7 @@ public class dynLight : MonoBehaviour {
         for (int i = 0; i < sortedIntersectList.Count; i++)
         {
             triangles[i * 3] = 0;
-            triangles[i * 3 + 1] = i;
+            triangles[i * 3 + 1] = i + 1;
             if (i == sortedIntersectList.Count - 1)
             {
                 triangles[i * 3 + 2] = 1;
@@ -237,7 +237,7 @@ public class dynLight : MonoBehaviour {
             else
             {
 
-                triangles[i * 3 + 2] = i + 1;
+                triangles[i * 3 + 2] = i + 2;
             }
         }
         
