@@ -132,7 +132,7 @@ public class Intersititial : MonoBehaviour
         public UnifiedInterstitialAdListener(Intersititial i)
         {
             this.intersititial = i;
-            
+            index = 2;
         }
 
         public UnifiedInterstitialAdListener(int i)
