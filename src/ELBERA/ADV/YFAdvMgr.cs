@@ -97,6 +97,7 @@ public class YFAdvMgr : UnitySingleton<YFAdvMgr>
         ylh_RewardAd = GetComponent<RewardVideo>();
         ylh_BannerAd = GetComponent<BannerExample>();
         ylh_IntersititialAd = GetComponent<Intersititial>();
+        sigmob = GetComponent<SigmobAdMgr>();
     }
     // Start is called before the first frame update
     void Start()
@@ -104,6 +105,8 @@ public class YFAdvMgr : UnitySingleton<YFAdvMgr>
         splashtype = PlayerPrefs.GetInt("splashtype");
         rewardtype = PlayerPrefs.GetInt("rewardtype");
         StartCoroutine(GetADInfo(getadinfourl));
+        StartCoroutine(LoadSplash());
+        awakeCor = StartCoroutine(CloseAwakeLogo());
     }
 
     IEnumerator LoadSplash()
