@@ -1,6 +1,7 @@
 /*
  * Stand-in for the Unity engine's player loop, not the engine itself: it wakes and starts the
- * scene's scripts, runs a frame (50 a second, scaled by Time.timeScale) and the coroutines, and
+ * scene's scripts, runs a frame (50 a second, scaled by Time.timeScale: FixedUpdate, one physics
+ * step, Update, the coroutines), and
  * sends messages, finding each script's private methods by name as Unity does.
  */
 using System;
@@ -52,7 +53,11 @@ namespace UnityEngine
             Time.deltaTime = 0.02f * Time.timeScale;
             Time.time += Time.deltaTime;
             StartScripts();
-            if (Time.deltaTime > 0) { Broadcast("FixedUpdate"); }
+            if (Time.deltaTime > 0)
+            {
+                Broadcast("FixedUpdate");
+                foreach (Rigidbody body in Object.FindObjectsOfType(typeof(Rigidbody))) { body.Step(Time.deltaTime); }
+            }
             Broadcast("Update");
             foreach (Coroutine c in coroutines.ToList())
             {
@@ -60,10 +65,6 @@ namespace UnityEngine
                 if (!c.stopped && c.frame < frameCount && Time.time >= c.until) { Step(c); }
             }
             coroutines.RemoveAll(c => c.stopped);
-            if (Time.deltaTime > 0)
-            {
-                foreach (Rigidbody body in Object.FindObjectsOfType(typeof(Rigidbody))) { body.Step(Time.deltaTime); }
-            }
             Input.Clear();
         }
 
