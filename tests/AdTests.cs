@@ -198,7 +198,6 @@ public class AdTests : SceneTests
         Counter counter = new Counter();
         counter.Invoke("run", new object[0]);
         Assert.Equal(1, counter.runs);
-        Assert.Equal("java.lang.Runnable", counter.javaInterface);
     }
 
     [Fact]

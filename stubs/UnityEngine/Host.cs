@@ -1,8 +1,8 @@
 /*
  * Stand-in for the Unity engine's player loop, not the engine itself: it wakes and starts the
  * scene's scripts, runs a frame (50 a second, scaled by Time.timeScale: FixedUpdate, one physics
- * step, Update, the coroutines), and
- * sends messages, finding each script's private methods by name as Unity does.
+ * step, Update, the coroutines) and sends messages, finding each script's private methods by
+ * name as Unity does.
  */
 using System;
 using System.Collections;
@@ -61,7 +61,7 @@ namespace UnityEngine
             Broadcast("Update");
             foreach (Coroutine c in coroutines.ToList())
             {
-                if (c.owner.destroyed || !c.owner.gameObject.activeInHierarchy) { c.stopped = true; }
+                if (!c.owner.gameObject.activeInHierarchy) { c.stopped = true; }
                 if (!c.stopped && c.frame < frameCount && Time.time >= c.until) { Step(c); }
             }
             coroutines.RemoveAll(c => c.stopped);

@@ -89,7 +89,9 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value = null)
         {
             object[] args = value is null ? new object[0] : new[] { value };
-            if (!components.ToList().Select(c => Host.Send(c, methodName, args)).ToList().Contains(true))
+            bool received = false;
+            foreach (Component component in components.ToList()) { received |= Host.Send(component, methodName, args); }
+            if (!received)
             {
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
             }
