@@ -242,6 +242,7 @@ public class GameManager : ManagerBase
     
     public void gameOver() {
         gameState = GameState.gameOver;
+        timerManager.freezeTimer();
         soundManager.PlayGameOverMusic();
         StartCoroutine(setupGameOverPanel());
         gameOverPanel.SetActive(true);
@@ -256,6 +257,7 @@ public class GameManager : ManagerBase
 
     public void menu() {
         gameState = GameState.menu;
+        timerManager.freezeTimer();
         gameOverPanel.SetActive(false);
         gamePanel.SetActive(false);
         rulesPanel.SetActive(false);

@@ -64,7 +64,12 @@ public class GameTests : SceneTests
         Assert.Contains(" playAgain=off ", state);
         Assert.Contains(" music=gameOver sound=shatter ", state);
         Assert.Contains(" sparks=2", state);
-        Assert.Contains(" playAgain=on ", Do("wait 1.1"));
+        state = Do("wait 1.1");
+        Assert.Contains(" playAgain=on ", state);
+        string later = Do("wait 21");
+        Assert.StartsWith("state=gameOver panel=gameOver ", later);
+        Assert.Contains(" playAgain=on ", later);
+        Assert.Equal(Numbers(state, "ring"), Numbers(later, "ring"));
     }
 
     [Fact]
@@ -91,6 +96,9 @@ public class GameTests : SceneTests
     public void G8_escape_returns_to_the_menu(string play)
     {
         string state = Do(Play, play, "key Escape");
+        Assert.StartsWith("state=menu panel=menu ", state);
+        Assert.Contains(" music=menu ", state);
+        state = Do("wait 21");
         Assert.StartsWith("state=menu panel=menu ", state);
         Assert.Contains(" music=menu ", state);
     }
