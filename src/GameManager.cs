@@ -121,7 +121,7 @@ public class GameManager : ManagerBase
         else if (gameState == GameState.gameOver)
         {
             gameOverScoreText.text = "得分: " + scoreManager.getScore().ToString("D4");
-            gameOverHiScoreText.text = "得分: " + scoreManager.getHiScore().ToString("D4");
+            gameOverHiScoreText.text = "最高分: " + scoreManager.getHiScore().ToString("D4");
 
             if (Input.GetKeyDown(KeyCode.Escape))
             {

@@ -60,7 +60,7 @@ public class GameTests : SceneTests
     public void G5_a_block_ends_the_round(string crash)
     {
         string state = Do(Play, "key S", "touch Gem", crash);
-        Assert.StartsWith("state=gameOver panel=gameOver score=\"得分: 0001\" menuHi=\"最高分: 0000\" over=\"得分: 0001\" overHi=\"得分: 0001\" ", state);
+        Assert.StartsWith("state=gameOver panel=gameOver score=\"得分: 0001\" menuHi=\"最高分: 0000\" over=\"得分: 0001\" overHi=\"最高分: 0001\" ", state);
         Assert.Contains(" playAgain=off ", state);
         Assert.Contains(" music=gameOver sound=shatter ", state);
         Assert.Contains(" sparks=2", state);
