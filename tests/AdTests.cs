@@ -1,3 +1,4 @@
+using AdSdkStandIns;
 using ELBERA.ADV;
 using ELBERA.ADV.Sigmob;
 using ELBERA.ADV.YouLiangHui;
@@ -150,6 +151,11 @@ public class AdTests : SceneTests
         Assert.Equal(1, rewards);
         Assert.Equal(2, Logged("sigmob-reward loading"));
         Assert.Equal(2, Logged("sigmob-interstitial loading"));
+        StandInAd.UserSkips = true;
+        Do("wait 0.1");
+        sigmob.ShowRewardAd();
+        Assert.Equal(2, Logged("sigmob-reward closed"));
+        Assert.Equal(1, rewards);
         Application.Quit();
         sigmob.ShowRewardAd();
         Assert.Equal(3, Logged("Error: 请先加载广告"));

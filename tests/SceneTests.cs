@@ -23,6 +23,7 @@ public abstract class SceneTests
     {
         Console.SetOut(TextWriter.Synchronized(log));
         File.Delete(PlayerPrefs.path);
+        AdSdkStandIns.StandInAd.UserSkips = false;
         lock (server.shows) { server.shows.Clear(); }
         scene = Scene.Load();
     }

@@ -1,6 +1,7 @@
 /*
  * Shared part of the ad SDK stand-ins (the ad networks are not there): an ad loads in the next
- * frame, then is ready; a shown ad runs shown, video complete and closed, in that order. Each
+ * frame, then is ready; a shown ad runs shown, video complete and closed, in that order, or
+ * shown and closed while UserSkips is set (the user closes it before its video completes). Each
  * step is logged.
  */
 using System.Collections;
@@ -11,6 +12,7 @@ namespace AdSdkStandIns
     public abstract class StandInAd
     {
         private static Loader loader;
+        public static bool UserSkips;
         private readonly string kind;
         private readonly string id;
 
@@ -48,8 +50,11 @@ namespace AdSdkStandIns
         {
             Log("shown");
             OnShown();
-            Log("video complete");
-            OnVideoComplete();
+            if (!UserSkips)
+            {
+                Log("video complete");
+                OnVideoComplete();
+            }
             Close();
         }
 

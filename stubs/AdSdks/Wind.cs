@@ -61,6 +61,7 @@ namespace Wind.Advertisements
     public class RewardVideoAd : StandInAd
     {
         private IRewardVideoAdListener listener;
+        private bool completed;
 
         public string PlacementId { get; }
 
@@ -73,8 +74,8 @@ namespace Wind.Advertisements
 
         protected override void OnLoaded() { listener.OnRewardVideoAdLoad(this); }
         protected override void OnShown() { listener.OnAdShow(this); }
-        protected override void OnVideoComplete() { listener.OnVideoComplete(this); }
-        protected override void OnClosed() { listener.OnAdClose(this, new RewardInfo { IsCompletedView = true }); }
+        protected override void OnVideoComplete() { completed = true; listener.OnVideoComplete(this); }
+        protected override void OnClosed() { listener.OnAdClose(this, new RewardInfo { IsCompletedView = completed }); }
     }
 
     public class IntersititialAd : StandInAd

@@ -56,7 +56,10 @@ namespace ELBERA.ADV.Sigmob
                 YFAdvMgr.Instance.CloseAdToServer("");
                 //重新拉取数据
                 SigmobAdMgr.Instance.LoadRewardVeido();
-                YFAdvMgr.Instance.CallReward();
+                if (info.IsCompletedView)
+                {
+                    YFAdvMgr.Instance.CallReward();
+                }
             }
             public void OnAdShow(RewardVideoAd ad)
             {
