@@ -68,6 +68,7 @@ namespace ELBERA.ADV.Sigmob
             public void OnError(RewardVideoAd ad, Error error)
             {
                 Debug.Log("SigmobUnityPlugin -- OnError  ---- " + ad.PlacementId + ", error -- " + error.ToString());
+                SigmobAdMgr.Instance.DisposeRewardAds();
             }
 
             public void OnRewardVideoAdLoad(RewardVideoAd ad)
@@ -153,6 +154,7 @@ namespace ELBERA.ADV.Sigmob
             public void OnError(IntersititialAd ad, Error error)
             {
                 Debug.Log("SigmobUnityPlugin -- OnError  ---- " + ad.PlacementId + ", error -- " + error.ToString());
+                SigmobAdMgr.Instance.DisposeIntersititialAds();
             }
 
             public void OnIntersititialAdLoad(IntersititialAd ad)
