@@ -28,9 +28,9 @@ public class Intersititial : MonoBehaviour
 {
 
     /**
-     * 记录该广告是否已完成加载
+     * 记录各广告是否已完成加载，下标同监听的index（0无视频，1视频，2全屏）
      */
-    private static bool isLoaded;
+    private static bool[] isLoaded = new bool[3];
 
     public static Intersititial Instance;
     private void Awake()
@@ -44,7 +44,7 @@ public class Intersititial : MonoBehaviour
     private UnifiedInterstitialAd noVideoAd;
     public void LoadNoVideoAd()
     {
-        isLoaded = false;
+        isLoaded[0] = false;
         //测试时一定要使用测试广告位ID，否则因IP、安卓ID等可能产生异常无广告返回或者产生无效点击，可能导致账号封停
         noVideoAd = new UnifiedInterstitialAd(Constants.intersititialNoVideoPosId);
         noVideoAd.SetListener(new UnifiedInterstitialAdListener(0));
@@ -56,7 +56,7 @@ public class Intersititial : MonoBehaviour
     /// </summary>
     public void ShowNoVideoAd()
     {
-        InnerShowAd(noVideoAd, false);
+        InnerShowAd(noVideoAd, false, 0);
     }
 
     /// <summary>
@@ -65,7 +65,7 @@ public class Intersititial : MonoBehaviour
     private UnifiedInterstitialAd videoAd;
     public void LoadVideoAd()
     {
-        isLoaded = false;
+        isLoaded[1] = false;
         //测试时一定要使用测试广告位ID，否则因IP、安卓ID等可能产生异常无广告返回或者产生无效点击，可能导致账号封停
         videoAd = new UnifiedInterstitialAd(YFAdvID.ylh_intersititialVideoPosId);
         videoAd.SetListener(new UnifiedInterstitialAdListener(1));
@@ -74,13 +74,13 @@ public class Intersititial : MonoBehaviour
 
     public void ShowVideoAd()
     {
-        InnerShowAd(videoAd, false);
+        InnerShowAd(videoAd, false, 1);
     }
 
     private UnifiedInterstitialAd fullScreenVideoAd;
     public void LoadFullScreenVideoAd()
     {
-        isLoaded = false;
+        isLoaded[2] = false;
         // SDK支持加载Portrait和Landscape的全屏插屏广告，建议使用独立的广告位ID
         // 排列方向为portrait的全屏插屏广告
         fullScreenVideoAd = new UnifiedInterstitialAd(YFAdvID.ylh_intersititialFullScreenVideoPosId);
@@ -94,19 +94,19 @@ public class Intersititial : MonoBehaviour
 
     public void ShowFullScreenVideoAd()
     {
-        InnerShowAd(fullScreenVideoAd, true);
+        InnerShowAd(fullScreenVideoAd, true, 2);
     }
 
-    private void InnerShowAd(UnifiedInterstitialAd ad, bool isFullScreen)
+    private void InnerShowAd(UnifiedInterstitialAd ad, bool isFullScreen, int index)
     {
-        if (ad == null || !isLoaded)
+        if (ad == null || !isLoaded[index])
         {
             string toastText = "请先加载广告";
             if (!isFullScreen)
             {
                 LoadVideoAd();
             }
-            if (!isLoaded)
+            if (!isLoaded[index])
             {
                 toastText = "等待广告加载完成";
             }
@@ -146,7 +146,7 @@ public class Intersititial : MonoBehaviour
         /// </summary>
         public void OnAdLoaded()
         {
-            Intersititial.isLoaded = true;
+            Intersititial.isLoaded[index] = true;
             string toastText = "OnAdLoaded";
             ToastHelper.ShowToast(toastText);
             Debug.unityLogger.Log(Constants.tagForLog, toastText);
