@@ -102,7 +102,11 @@ public class Intersititial : MonoBehaviour
         if (ad == null || !isLoaded[index])
         {
             string toastText = "请先加载广告";
-            if (!isFullScreen)
+            if (index == 0)
+            {
+                LoadNoVideoAd();
+            }
+            else if (!isFullScreen)
             {
                 LoadVideoAd();
             }
