@@ -1,7 +1,8 @@
 /*
  * Stand-in for Unity's UnityWebRequest, not the engine itself: a real HTTP GET through
  * HttpClient, which honours the http_proxy setting. SendWebRequest finishes the request before
- * it returns, so the coroutine that yields it goes on in the next frame.
+ * it returns, so the coroutine that yields it goes on in the next frame, and holds nothing that
+ * Dispose would release.
  */
 using System;
 using System.IO;
@@ -9,7 +10,7 @@ using System.Net.Http;
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         public enum Result { InProgress, Success, ConnectionError, ProtocolError }
 
@@ -40,6 +41,8 @@ namespace UnityEngine.Networking
             }
             return new UnityWebRequestAsyncOperation();
         }
+
+        public void Dispose() { }
     }
 
     public class DownloadHandler

@@ -47,7 +47,7 @@ public class HttpWork : UnitySingleton<HttpWork>
     {
         url = theURL + url;
         Debug.Log(url);
-        UnityWebRequest request = UnityWebRequest.Get(url);
+        using UnityWebRequest request = UnityWebRequest.Get(url);
         yield return request.SendWebRequest();
 
         if (request.result == UnityWebRequest.Result.ConnectionError || request.result == UnityWebRequest.Result.ProtocolError)

@@ -442,7 +442,7 @@ public class YFAdvMgr : UnitySingleton<YFAdvMgr>
     {
         url = theURL + url + "?packagename=" + packagename;
         Debug.Log(url);
-        UnityWebRequest request = UnityWebRequest.Get(url);
+        using UnityWebRequest request = UnityWebRequest.Get(url);
         yield return request.SendWebRequest();
 
         if (request.result == UnityWebRequest.Result.ConnectionError || request.result == UnityWebRequest.Result.ProtocolError)
