@@ -38,6 +38,10 @@ public class AdTests : SceneTests
         Assert.True(Shows("优量汇", "激励").Single().closed);
         Assert.Equal(2, rewards);
         Assert.Equal(0, PlayerPrefs.GetInt("rewardtype"));
+        StandInAd.UserSkips = true;
+        Do("send YFAdvMgr RewardAD", "wait 0.1", "send YFAdvMgr RewardAD", "wait 0.1");
+        Assert.Equal(4, Shows("穿山甲", "激励").Concat(Shows("优量汇", "激励")).Count(s => s.closed));
+        Assert.Equal(2, rewards);
         scene.ads.RemoveRewardCloseCallBack(() => rewards++);
         Assert.Equal(2, rewards);
     }

@@ -5,7 +5,8 @@ namespace ELBERA.ADV.ChangShangJia
 {
 /// <summary>
 /// The CSJ (穿山甲) ads: each loads through the SDK and shows once loaded. A closed reward ad
-/// reports the close and gives the reward; a splash ad ends the splash when it closes.
+/// reports the close and, when its video was watched to the end, gives the reward; a splash ad
+/// ends the splash when it closes.
 /// </summary>
 public class Example : MonoBehaviour, ICsjAdListener
 {
@@ -14,6 +15,7 @@ public class Example : MonoBehaviour, ICsjAdListener
     private CsjAd fullScreenVideoAd;
     private CsjAd bannerAd;
     private CsjAd feedAd;
+    private bool rewardCompleted;
 
     public void Init()
     {
@@ -27,6 +29,7 @@ public class Example : MonoBehaviour, ICsjAdListener
 
     public void LoadExpressRewardAd()
     {
+        rewardCompleted = false;
         rewardAd = LoadAd(CsjAdKind.RewardVideo, YFAdvMgr.Instance.csj_rewardid);
     }
 
@@ -86,6 +89,10 @@ public class Example : MonoBehaviour, ICsjAdListener
 
     public void OnVideoComplete(CsjAd ad)
     {
+        if (ad.Kind == CsjAdKind.RewardVideo)
+        {
+            rewardCompleted = true;
+        }
     }
 
     public void OnClosed(CsjAd ad)
@@ -97,7 +104,10 @@ public class Example : MonoBehaviour, ICsjAdListener
         else if (ad.Kind == CsjAdKind.RewardVideo)
         {
             YFAdvMgr.Instance.CloseAdToServer();
-            YFAdvMgr.Instance.CallReward();
+            if (rewardCompleted)
+            {
+                YFAdvMgr.Instance.CallReward();
+            }
         }
     }
 }
