@@ -43,6 +43,7 @@ public class TimerManager : ManagerBase
         ringTimer = 0;
         fillTimerUp = 0;
         fillTimerDown = 0;
+        turnTimer = 0;
 
         hourglassUp.fillAmount = 1;
         hourglassDown.fillAmount = 0;
