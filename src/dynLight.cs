@@ -375,7 +375,7 @@ public class dynLight : MonoBehaviour {
 
         //SOLVE FOR T1 & T2 
         float T2 = (r_dx * (s_py - r_py) + r_dy * (r_px - s_px)) / (s_dx * r_dy - s_dy * r_dx);
-        float T1 = (s_px + s_dx * T2 - r_px) / r_dx;
+        float T1 = Mathf.Abs(r_dx) > Mathf.Abs(r_dy) ? (s_px + s_dx * T2 - r_px) / r_dx : (s_py + s_dy * T2 - r_py) / r_dy;
         
         //Must be within parametic whatevers for RAY/SEGMENT
         if (T1 < 0) {

@@ -83,6 +83,7 @@ namespace UnityEngine
     {
         public const float Deg2Rad = MathF.PI / 180;
 
+        public static float Abs(float f) => MathF.Abs(f);
         public static float Atan2(float y, float x) => MathF.Atan2(y, x);
         public static float Cos(float f) => MathF.Cos(f);
         public static float Sin(float f) => MathF.Sin(f);
