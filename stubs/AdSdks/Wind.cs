@@ -61,7 +61,6 @@ namespace Wind.Advertisements
     public class RewardVideoAd : StandInAd
     {
         private IRewardVideoAdListener listener;
-        private bool completed;
 
         public string PlacementId { get; }
 
@@ -74,8 +73,8 @@ namespace Wind.Advertisements
 
         protected override void OnLoaded() { listener.OnRewardVideoAdLoad(this); }
         protected override void OnShown() { listener.OnAdShow(this); }
-        protected override void OnVideoComplete() { completed = true; listener.OnVideoComplete(this); }
-        protected override void OnClosed() { listener.OnAdClose(this, new RewardInfo { IsCompletedView = completed }); }
+        protected override void OnVideoComplete() { listener.OnVideoComplete(this); }
+        protected override void OnClosed() { listener.OnAdClose(this, new RewardInfo { IsCompletedView = !UserSkips }); }
     }
 
     public class IntersititialAd : StandInAd
