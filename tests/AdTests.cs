@@ -11,10 +11,12 @@ using Xunit;
 public class AdTests : SceneTests
 {
     int rewards;
+    readonly System.Action reward;
 
     public AdTests()
     {
-        scene.ads.AddRewardCloseCallBack(() => rewards++);
+        reward = () => rewards++;
+        scene.ads.AddRewardCloseCallBack(reward);
     }
 
     [Fact]
@@ -42,7 +44,10 @@ public class AdTests : SceneTests
         Do("send YFAdvMgr RewardAD", "wait 0.1", "send YFAdvMgr RewardAD", "wait 0.1");
         Assert.Equal(4, Shows("穿山甲", "激励").Concat(Shows("优量汇", "激励")).Count(s => s.closed));
         Assert.Equal(2, rewards);
-        scene.ads.RemoveRewardCloseCallBack(() => rewards++);
+        StandInAd.UserSkips = false;
+        scene.ads.RemoveRewardCloseCallBack(reward);
+        Do("send YFAdvMgr RewardAD", "wait 0.1");
+        Assert.Equal(3, Shows("穿山甲", "激励").Count(s => s.closed));
         Assert.Equal(2, rewards);
     }
 
