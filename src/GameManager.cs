@@ -202,24 +202,20 @@ public class GameManager : ManagerBase
 
     private int getObstacleCount() 
     {
-        int countTop = blockList.FindAll(o => o.gameObject.activeInHierarchy).Count;
-        return 0 + countTop;
+        return blockList.FindAll(o => o.gameObject.activeInHierarchy).Count;
     }
 
     private GameObject getBlock() 
     {
-        GameObject block = blockList.Find(o => !o.gameObject.activeInHierarchy);
-        return block;
+        return blockList.Find(o => !o.gameObject.activeInHierarchy);
     }
     private GameObject getSmallBlock()
     {
-        GameObject block = smallBlockList.Find(o => !o.gameObject.activeInHierarchy);
-        return block;
+        return smallBlockList.Find(o => !o.gameObject.activeInHierarchy);
     }
     private GameObject getGem()
     {
-        GameObject block = gemList.Find(o => !o.gameObject.activeInHierarchy);
-        return block;
+        return gemList.Find(o => !o.gameObject.activeInHierarchy);
     }
 
     public bool isGameOver() {
