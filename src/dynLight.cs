@@ -285,8 +285,7 @@ public class dynLight : MonoBehaviour {
     public PolygonCollider2D[] getAllCollider()
     {
         // Searches the whole scene on every call.
-        PolygonCollider2D[] meshes = FindObjectsOfType(typeof(PolygonCollider2D)) as PolygonCollider2D[];
-        return meshes;
+        return FindObjectsOfType(typeof(PolygonCollider2D)) as PolygonCollider2D[];
     }
 
     public List<Vector2> extractVertices(PolygonCollider2D[] collider)
