@@ -164,9 +164,9 @@ public class dynLight : MonoBehaviour {
             float dy = Mathf.Sin(currentAngle);
             Line ray = new Line(new Vector2(transform.position.x, transform.position.y), new Vector2(transform.position.x + dx, transform.position.y + dy));
 
-            intersect nullIt;
-            nullIt.x = nullIt.y = nullIt.param = float.NaN;
-            nullIt.angle = 0;
+            intersect currentIntersect;
+            currentIntersect.x = currentIntersect.y = currentIntersect.param = float.NaN;
+            currentIntersect.angle = 0;
 
             //Find Closest Intersection
             intersect closestIntersect;
@@ -175,15 +175,15 @@ public class dynLight : MonoBehaviour {
             for (int j = 0; j < lines.Count; j++)
             {
                 
-                nullIt =  getIntersection(ray, lines[j]);
-                if (float.IsNaN(nullIt.param))
+                currentIntersect =  getIntersection(ray, lines[j]);
+                if (float.IsNaN(currentIntersect.param))
                 {
                     continue;
                 }
                 // Keeps only the nearest hit, so shapes in front shadow whatever is behind them.
-                if (float.IsNaN(closestIntersect.param) || nullIt.param < closestIntersect.param)
+                if (float.IsNaN(closestIntersect.param) || currentIntersect.param < closestIntersect.param)
                 {
-                    closestIntersect = nullIt;
+                    closestIntersect = currentIntersect;
 
                 }
             }
