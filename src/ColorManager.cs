@@ -3,7 +3,7 @@ using UnityEngine;
 public class ColorManager : ManagerBase
 {
     private float shadowTimer;
-    private float betweenShaderTimer;
+    private float betweenShadowTimer;
     private float betweenShadowTimerInterval = 20;
     private bool changeShadowColor;
 
@@ -37,10 +37,10 @@ public class ColorManager : ManagerBase
 
     void Update()
     {
-        betweenShaderTimer += Time.deltaTime;
-        if (betweenShaderTimer > betweenShadowTimerInterval)
+        betweenShadowTimer += Time.deltaTime;
+        if (betweenShadowTimer > betweenShadowTimerInterval)
         {
-            betweenShaderTimer = betweenShaderTimer - betweenShadowTimerInterval;
+            betweenShadowTimer = betweenShadowTimer - betweenShadowTimerInterval;
             changeShadowColor = true;
             shadowTimer = 0;
         }
