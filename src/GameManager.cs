@@ -39,7 +39,7 @@ public class GameManager : ManagerBase
     public Button playAgain;
     private int tutstate = 1;
 
-    private bool istheone;
+    private bool hasPlayed;
     
     void Awake() 
     {
@@ -74,7 +74,7 @@ public class GameManager : ManagerBase
         gameOverPanel.SetActive(false);
         gamePanel.SetActive(false);
         rulesPanel.SetActive(false);
-        istheone = false;
+        hasPlayed = false;
     }
 
     void resetGame() 
@@ -264,13 +264,13 @@ public class GameManager : ManagerBase
     public void playClicked() 
     {
         Debug.Log("aaaaaa");
-        if (istheone) 
+        if (hasPlayed) 
         {
             UnitySingleton<ELBERA.ADV.YFAdvMgr>.Instance.RewardAD();
         }
-        else if (!istheone)
+        else if (!hasPlayed)
         {
-            istheone = true;
+            hasPlayed = true;
         }
         
         
