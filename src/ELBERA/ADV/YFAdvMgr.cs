@@ -453,9 +453,9 @@ public class YFAdvMgr : UnitySingleton<YFAdvMgr>
             Debug.Log("广告信息" + serverJson);
 
             JObject ob = (JObject)JsonConvert.DeserializeObject(serverJson);
-            int bol = int.Parse(ob["code"].ToString());
+            int code = int.Parse(ob["code"].ToString());
             string msg = ob["message"].ToString();
-            if (bol == 200)
+            if (code == 200)
             {
                 isad = bool.Parse(ob["data"]["isload"].ToString());
                 if (isad == true)
