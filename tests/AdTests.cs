@@ -20,7 +20,7 @@ public class AdTests : SceneTests
     }
 
     [Fact]
-    public void A1_at_start_the_ad_settings_come_from_the_server_and_start_both_sdks()
+    public void At_start_the_ad_settings_come_from_the_server_and_start_both_sdks()
     {
         Assert.Equal("5000001", YFAdvID.csj_appid);
         Assert.Equal(new[] { "945000001", "887000001" }, new[] { scene.ads.csj_rewardid, scene.ads.csj_splashid });
@@ -30,7 +30,7 @@ public class AdTests : SceneTests
     }
 
     [Fact]
-    public void A2_reward_ads_alternate_csj_and_ylh_and_reward_on_close()
+    public void Reward_ads_alternate_csj_and_ylh_and_reward_on_close()
     {
         Do("send YFAdvMgr RewardAD", "wait 0.1");
         Assert.True(Shows("穿山甲", "激励").Single().closed);
@@ -52,7 +52,7 @@ public class AdTests : SceneTests
     }
 
     [Fact]
-    public void A3_sigmob_baidu_and_kuaishou_reward_ads()
+    public void Sigmob_baidu_and_kuaishou_reward_ads()
     {
         scene.ads.LoadExpressRewardAd();
         Assert.Equal(1, Logged("[Sigmob reward stand-in] sigmob-reward loading"));
@@ -68,7 +68,7 @@ public class AdTests : SceneTests
     }
 
     [Fact]
-    public void A4_the_splash_shows_after_3_seconds_and_alternates_csj_and_ylh()
+    public void The_splash_shows_after_3_seconds_and_alternates_csj_and_ylh()
     {
         int over = 0;
         scene.ads.AddSplashOverCallBack(() => over++);
@@ -86,7 +86,7 @@ public class AdTests : SceneTests
     }
 
     [Fact]
-    public void A5_full_screen_ads_load_and_show_on_each_network()
+    public void Full_screen_ads_load_and_show_on_each_network()
     {
         scene.ads.LoadExpressFullScreenVideoAd();
         Assert.Equal(1, Logged("LoadBaiDuIntersititialAd(baidu-interstitial)"));
@@ -107,7 +107,7 @@ public class AdTests : SceneTests
     }
 
     [Fact]
-    public void A6_banners_show_and_close_and_the_ylh_one_closes_itself_past_the_limit()
+    public void Banners_show_and_close_and_the_ylh_one_closes_itself_past_the_limit()
     {
         scene.ads.LoadExpressBannerAd();
         scene.ads.ShowExpressBannerAd(AdvManufacturer.ChangShangJia);
@@ -125,7 +125,7 @@ public class AdTests : SceneTests
     }
 
     [Fact]
-    public void A7_feed_ads_show_and_clear_ad_disposes_them()
+    public void Feed_ads_show_and_clear_ad_disposes_them()
     {
         scene.ads.LoadExpressFeedAd();
         scene.ads.ShowExpressFeedAd();
@@ -135,7 +135,7 @@ public class AdTests : SceneTests
     }
 
     [Fact]
-    public void A8_the_android_callbacks_reach_the_server_and_the_rewards()
+    public void The_android_callbacks_reach_the_server_and_the_rewards()
     {
         Do("send YFAdvMgr CallReward 0", "send YFAdvMgr AddFullAdToServer x,3", "send YFAdvMgr AddFullAdToServer x,5");
         Assert.Equal(1, rewards);
@@ -146,7 +146,7 @@ public class AdTests : SceneTests
     }
 
     [Fact]
-    public void A9_sigmob_loads_shows_reloads_and_drops_its_ads()
+    public void Sigmob_loads_shows_reloads_and_drops_its_ads()
     {
         SigmobAdMgr sigmob = scene.ads.GetComponent<SigmobAdMgr>();
         Assert.Equal(1, Logged("[Sigmob stand-in] init sigmob-app"));
@@ -171,7 +171,7 @@ public class AdTests : SceneTests
     }
 
     [Fact]
-    public void A10_ylh_interstitials_wait_for_their_load()
+    public void Ylh_interstitials_wait_for_their_load()
     {
         Intersititial ads = scene.ads.GetComponent<Intersititial>();
         ads.ShowNoVideoAd();
@@ -190,7 +190,7 @@ public class AdTests : SceneTests
     }
 
     [Fact]
-    public void A11_the_ylh_banner_loads_shows_and_closes()
+    public void The_ylh_banner_loads_shows_and_closes()
     {
         BannerExample banner = scene.ads.GetComponent<BannerExample>();
         banner.LoadAndShowBanner();
@@ -208,7 +208,7 @@ public class AdTests : SceneTests
     }
 
     [Fact]
-    public void A12_a_java_call_of_run_runs_the_subclass()
+    public void A_java_call_of_run_runs_the_subclass()
     {
         Counter counter = new Counter();
         counter.Invoke("run", new object[0]);
@@ -216,7 +216,7 @@ public class AdTests : SceneTests
     }
 
     [Fact]
-    public void A13_the_server_calls_ask_add_and_close()
+    public void The_server_calls_ask_add_and_close()
     {
         bool? canShow = null, added = null, closed = null;
         HttpWork http = UnitySingleton<HttpWork>.Instance;

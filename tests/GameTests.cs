@@ -9,7 +9,7 @@ public class GameTests : SceneTests
     const string Play = "send GameManager playClicked";
 
     [Fact]
-    public void G1_the_scene_starts_on_the_menu_with_the_saved_hi_score()
+    public void The_scene_starts_on_the_menu_with_the_saved_hi_score()
     {
         string state = Do("wait 1");
         Assert.StartsWith("state=menu panel=menu ", state);
@@ -18,7 +18,7 @@ public class GameTests : SceneTests
     }
 
     [Fact]
-    public void G2_play_resets_the_round_and_spawns_rows_until_4_blocks()
+    public void Play_resets_the_round_and_spawns_rows_until_4_blocks()
     {
         Do(Play, "key S", "wait 1", "touch Gem", "key Escape");
         string state = Do(Play, "wait 1");
@@ -29,7 +29,7 @@ public class GameTests : SceneTests
     }
 
     [Fact]
-    public void G3_the_first_input_starts_the_round_and_each_input_jumps()
+    public void The_first_input_starts_the_round_and_each_input_jumps()
     {
         string state = Do(Play, "key A", "wait 0.2");
         Assert.Contains(" miniTut=off ", state);
@@ -42,7 +42,7 @@ public class GameTests : SceneTests
     }
 
     [Fact]
-    public void G4_a_gem_scores_gives_time_back_and_sparks()
+    public void A_gem_scores_gives_time_back_and_sparks()
     {
         string before = Do(Play, "key S", "wait 1");
         string state = Do("touch Gem");
@@ -57,7 +57,7 @@ public class GameTests : SceneTests
     [Theory]
     [InlineData("touch Block")]
     [InlineData("hit Block")]
-    public void G5_a_block_ends_the_round(string crash)
+    public void A_block_ends_the_round(string crash)
     {
         string state = Do(Play, "key S", "touch Gem", crash);
         Assert.StartsWith("state=gameOver panel=gameOver score=\"得分: 0001\" menuHi=\"最高分: 0000\" over=\"得分: 0001\" overHi=\"最高分: 0001\" ", state);
@@ -73,7 +73,7 @@ public class GameTests : SceneTests
     }
 
     [Fact]
-    public void G6_the_ring_drains_over_20_seconds_then_ends_the_round()
+    public void The_ring_drains_over_20_seconds_then_ends_the_round()
     {
         string state = Do(Play, "key S", "wait 5");
         Assert.Equal(0.5f, Numbers(state, "ring")[0], 1);
@@ -82,7 +82,7 @@ public class GameTests : SceneTests
     }
 
     [Fact]
-    public void G7_space_switches_the_speed_between_0_and_2()
+    public void Space_switches_the_speed_between_0_and_2()
     {
         string paused = Do(Play, "key S", "key Space", "wait 1");
         Assert.Contains(" speed=0.00 ", paused);
@@ -93,7 +93,7 @@ public class GameTests : SceneTests
     [Theory]
     [InlineData("key S")]
     [InlineData("touch Block")]
-    public void G8_escape_returns_to_the_menu(string play)
+    public void Escape_returns_to_the_menu(string play)
     {
         string state = Do(Play, play, "key Escape");
         Assert.StartsWith("state=menu panel=menu ", state);
@@ -104,7 +104,7 @@ public class GameTests : SceneTests
     }
 
     [Fact]
-    public void G9_the_rules_step_through_five_pages()
+    public void The_rules_step_through_five_pages()
     {
         string state = Do("send GameManager rulesClicked");
         Assert.Contains(" panel=rules ", state);
@@ -122,14 +122,14 @@ public class GameTests : SceneTests
     }
 
     [Fact]
-    public void G10_exit_quits()
+    public void Exit_quits()
     {
         Do("send GameManager exitClicked");
         Assert.False(Application.isPlaying);
     }
 
     [Fact]
-    public void G11_the_camera_follows_up_never_down_and_a_shake_decays()
+    public void The_camera_follows_up_never_down_and_a_shake_decays()
     {
         float top = Numbers(Do(Play, "key S", "wait 0.2", "key S", "wait 0.2", "key S", "wait 2"), "camera")[1];
         Assert.True(top > 0);
@@ -146,7 +146,7 @@ public class GameTests : SceneTests
     }
 
     [Fact]
-    public void G12_every_20_seconds_the_colours_blend_to_new_palette_entries()
+    public void Every_20_seconds_the_colours_blend_to_new_palette_entries()
     {
         UnityEngine.Random.InitState(2);
         scene = Scene.Load();
@@ -157,21 +157,21 @@ public class GameTests : SceneTests
     }
 
     [Fact]
-    public void G13_a_gem_turns_1_degree_a_frame()
+    public void A_gem_turns_1_degree_a_frame()
     {
         float spin = Numbers(Do(Play, "wait 0.1"), "spin")[0];
         Assert.Equal(spin + 10, Numbers(Do("wait 0.2"), "spin")[0]);
     }
 
     [Fact]
-    public void G14_an_obstacle_hides_when_the_langolier_leaves_it()
+    public void An_obstacle_hides_when_the_langolier_leaves_it()
     {
         float blocks = Numbers(Do(Play, "wait 0.1"), "blocks")[0];
         Assert.Equal(blocks - 1, Numbers(Do("pass"), "blocks")[0]);
     }
 
     [Fact]
-    public void G15_the_light_follows_the_player_and_fans_out_from_every_collider()
+    public void The_light_follows_the_player_and_fans_out_from_every_collider()
     {
         Mesh mesh = scene.lightMesh.sharedMesh;
         Assert.Equal(19, mesh.vertices.Length);
@@ -184,7 +184,7 @@ public class GameTests : SceneTests
     }
 
     [Fact]
-    public void G16_the_hi_score_survives_a_restart()
+    public void The_hi_score_survives_a_restart()
     {
         Do(Play, "key S", "touch Gem");
         scene = Scene.Load();
@@ -192,7 +192,7 @@ public class GameTests : SceneTests
     }
 
     [Fact]
-    public void G17_every_play_after_the_first_asks_for_a_reward_ad()
+    public void Every_play_after_the_first_asks_for_a_reward_ad()
     {
         Do(Play, "key Escape");
         Assert.Equal(0, Logged("ggtype=激励"));
